@@ -50,7 +50,7 @@ public class Player : MonoBehaviour {
     }
 
     private void OnTriggerStay2D(Collider2D collider) {
-        if (GameManager.Instance.state == GameManager.State.Playing) {
+        if (GameManager.Instance.state == GameManager.State.Gameplay) {
             if (collider.tag == "BigWave") {
                 // Runs every physics step while overlapping the wave, and Time.deltaTime here is
                 // the fixed step, so jumpForce is scaled by it.
@@ -60,7 +60,7 @@ public class Player : MonoBehaviour {
     }
 
     private void OnTriggerEnter2D(Collider2D collider) {
-        if (GameManager.Instance.state == GameManager.State.Playing) {
+        if (GameManager.Instance.state == GameManager.State.Gameplay) {
             if (collider.tag == "BigWave") {
                 SetState(State.Jumping);
                 // Freezing only X frees Y, so the wave's force can lift the player.
@@ -75,7 +75,7 @@ public class Player : MonoBehaviour {
     }
 
     private void OnTriggerExit2D(Collider2D collider) {
-        if (GameManager.Instance.state == GameManager.State.Playing) {
+        if (GameManager.Instance.state == GameManager.State.Gameplay) {
             if (collider.tag == "BigWave") {
                 SetState(State.Falling);
             }
