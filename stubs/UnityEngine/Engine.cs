@@ -21,7 +21,7 @@ namespace UnityEngine
         private static readonly List<(MonoBehaviour owner, IEnumerator routine, float resume)> _routines = new List<(MonoBehaviour, IEnumerator, float)>();
         private static HashSet<(BoxCollider2D, BoxCollider2D)> _touching = new HashSet<(BoxCollider2D, BoxCollider2D)>();
 
-        public static int frame { get; private set; }
+        internal static int frame { get; private set; }
         public static string sceneName { get; private set; }
 
         public static void Press(KeyCode key)
@@ -57,13 +57,8 @@ namespace UnityEngine
             EndFrame();
         }
 
-        internal static void Run(MonoBehaviour owner, IEnumerator routine)
-        {
-            Resume(owner, routine);
-        }
-
         // Runs to the next yield; WaitForSeconds counts game time, anything else waits one frame.
-        private static void Resume(MonoBehaviour owner, IEnumerator routine)
+        internal static void Resume(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine.MoveNext())
             {

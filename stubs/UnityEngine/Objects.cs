@@ -119,7 +119,7 @@ namespace UnityEngine
     {
         public void StartCoroutine(IEnumerator routine)
         {
-            Engine.Run(this, routine);
+            Engine.Resume(this, routine);
         }
 
         // Calls the message's method where the script has one, private or not, as the engine does.
