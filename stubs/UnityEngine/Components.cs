@@ -44,7 +44,6 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints2D
     {
-        None = 0,
         FreezePositionX = 1,
         FreezePositionY = 2,
     }
@@ -53,8 +52,8 @@ namespace UnityEngine
     {
         public RigidbodyConstraints2D constraints;
         public float gravityScale = 1f;
-        public Vector2 velocity;
 
+        private Vector2 _velocity;
         private Vector2 _force;
 
         public void AddForce(Vector2 force)
@@ -65,17 +64,17 @@ namespace UnityEngine
         // One physics step for a unit mass: gravity and the forces added since the last step.
         internal void Move(float step)
         {
-            velocity += (_force + new Vector2(0f, -9.81f * gravityScale)) * step;
+            _velocity += (_force + new Vector2(0f, -9.81f * gravityScale)) * step;
             _force = new Vector2(0f, 0f);
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0)
             {
-                velocity.x = 0f;
+                _velocity.x = 0f;
             }
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0)
             {
-                velocity.y = 0f;
+                _velocity.y = 0f;
             }
-            transform.Translate(new Vector3(velocity.x, velocity.y, 0f) * step);
+            transform.Translate(new Vector3(_velocity.x, _velocity.y, 0f) * step);
         }
     }
 
