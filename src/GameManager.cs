@@ -46,7 +46,7 @@ public class GameManager : MonoBehaviour
             boostText.gameObject.SetActive(true);
             isBoosting = true;
             thrustAudio.Play();
-            thruster.gameObject.SetActive(true);
+            thruster.SetActive(true);
             StartCoroutine(DoBoost());
         }
     }
@@ -55,7 +55,7 @@ public class GameManager : MonoBehaviour
     {
         yield return new WaitForSeconds(2f);
         boostText.gameObject.SetActive(false);
-        thruster.gameObject.SetActive(false);
+        thruster.SetActive(false);
         isBoosting = false;
         thrustAudio.Stop();
     }

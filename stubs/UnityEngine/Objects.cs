@@ -45,7 +45,6 @@ namespace UnityEngine
 
         public bool activeSelf { get; private set; } = true;
         public Transform transform { get; private set; }
-        public GameObject gameObject => this;
 
         // A prefab stays out of the running scene and only serves Instantiate.
         public GameObject(string name, bool prefab = false)
