@@ -48,7 +48,6 @@ public class WaveMeter : MonoBehaviour
                     case State.Off:
                         if (Input.GetKeyDown(KeyCode.Space))
                         {
-                            state = State.Up;
                             SetState(State.Up);
                         }
                         break;
