@@ -36,8 +36,8 @@ public class Player : MonoBehaviour {
     private void Bounce() {
         // Sin spans -1 to 1, so with bounceHeight 2 the player moves 1 unit above and below the
         // start.
-        var newPosition = Mathf.Sin(Time.time * bounceSpeed) * bounceHeight / 2;
-        transform.position = new Vector3(transform.position.x, _startingHeight + newPosition, transform.position.z);
+        var offset = Mathf.Sin(Time.time * bounceSpeed) * bounceHeight / 2;
+        transform.position = new Vector3(transform.position.x, _startingHeight + offset, transform.position.z);
     }
 
     private void Die() {
